@@ -168,7 +168,7 @@ namespace NAVConnector
                 String result = "";
                 Dictionary<String, String> args = new Dictionary<String, String>();
                 args.Add("user", _user);
-                args.Add("type", "select");
+                args.Add("type", "delete");
                 args.Add("tableid", id.ToString());
                 // A null recordid throws here, before anything is sent, and the method returns
                 // false.
