@@ -78,9 +78,15 @@ namespace Tests
             Html = _client.PostAsync(Site.Url, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>A calendar day's postback argument: days since 2000-01-01.</summary>
+        public static String DayNumber(DateTime day)
+        {
+            return (day - new DateTime(2000, 1, 1)).Days.ToString();
+        }
+
         public void Pick(DateTime day)
         {
-            Post("Calendar" + day.Month, (day - new DateTime(2000, 1, 1)).Days.ToString());
+            Post("Calendar" + day.Month, DayNumber(day));
         }
 
         public String Label(String id)
@@ -91,7 +97,7 @@ namespace Tests
         /// <summary>The attributes of the day's cell in the calendar of its month.</summary>
         public String Cell(DateTime day)
         {
-            return Regex.Match(Html, "<td([^>]*)><a href=\"javascript:__doPostBack\\('Calendar" + day.Month + "','" + (day - new DateTime(2000, 1, 1)).Days + "'\\)").Groups[1].Value;
+            return Regex.Match(Html, "<td([^>]*)><a href=\"javascript:__doPostBack\\('Calendar" + day.Month + "','" + DayNumber(day) + "'\\)").Groups[1].Value;
         }
     }
 
@@ -127,7 +133,7 @@ namespace Tests
             page.Get();
             page.Post("ButtonPred", button: "ButtonPred");
             Assert.Equal((Year - 1).ToString(), page.Label("LabelCurrYear"));
-            Assert.Contains("'Calendar1','" + (new DateTime(Year - 1, 1, 1) - new DateTime(2000, 1, 1)).Days + "'", page.Html);
+            Assert.Contains("'Calendar1','" + Browser.DayNumber(new DateTime(Year - 1, 1, 1)) + "'", page.Html);
             page.Post("ButtonNext", button: "ButtonNext");
             Assert.Equal(Year.ToString(), page.Label("LabelCurrYear"));
         }
