@@ -55,23 +55,24 @@ namespace NAVConnector
 
                 NetworkStream serverStream = _tcpClient.GetStream();
 
-                // The request is encoded with the system default code page, while the reply is
-                // decoded as ASCII below, so non-ASCII characters in the reply do not round-trip.
+                // The request is encoded with the system default code page, which its XML
+                // declaration names; the reply is decoded as UTF-8 below.
                 byte[] outStream = System.Text.Encoding.Default.GetBytes(inMsg);
 
                 serverStream.Write(outStream, 0, outStream.Length);
 
                 byte[] readBuffer = new byte[_tcpClient.ReceiveBufferSize];
 
-                outMsg = String.Empty;
+                MemoryStream reply = new MemoryStream();
                 int read;
                 do
                 {
                     read = serverStream.Read(readBuffer, 0, _tcpClient.ReceiveBufferSize);
-                    // Bytes are decoded per read, which is safe only because ASCII is one byte per
-                    // character.
-                    outMsg += System.Text.Encoding.ASCII.GetString(readBuffer, 0, read);
+                    reply.Write(readBuffer, 0, read);
                 } while (read != 0);
+
+                // Decoded once the whole reply is in, so no character is split between reads.
+                outMsg = System.Text.Encoding.UTF8.GetString(reply.ToArray());
 
                 // If an exception occurs above, this line is skipped and the client is not closed.
                 _tcpClient.Close();
@@ -110,7 +111,7 @@ namespace NAVConnector
             // Rewinds the stream so the whole document is read back as text.
             xmlStream.Position = 0;
 
-            StreamReader sr = new StreamReader(xmlStream);
+            StreamReader sr = new StreamReader(xmlStream, Encoding.Default);
             String message = sr.ReadToEnd();
 
             bool returnBool = Send(message, out resultXml);

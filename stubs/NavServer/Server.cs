@@ -57,7 +57,7 @@ namespace NavServer
 
         /// <summary>
         /// The client never closes its sending side, so the request is read up to its closing tag.
-        /// The reply is ASCII, non-ASCII text as character references; closing ends it.
+        /// The reply is UTF-8; closing ends it.
         /// </summary>
         void Serve(TcpClient client)
         {
@@ -80,7 +80,7 @@ namespace NavServer
                     lock (_data)
                         answer = Answer(command.DocumentElement);
                     if (answer != null)
-                        using (XmlWriter writer = XmlWriter.Create(reply, new XmlWriterSettings { Encoding = Encoding.ASCII }))
+                        using (XmlWriter writer = XmlWriter.Create(reply, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
                         {
                             if (answer is DataTable)
                                 new DataSet("NAV") { Tables = { (DataTable)answer } }.WriteXml(writer, XmlWriteMode.WriteSchema);
