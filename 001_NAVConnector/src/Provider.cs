@@ -35,6 +35,7 @@ namespace NAVConnector
             try
             {
                 _tcpClient = new TcpClient(_hostName, _portNumber);
+                _tcpClient.Close();
                 return true;
             }
             catch
@@ -74,13 +75,14 @@ namespace NAVConnector
                 // Decoded once the whole reply is in, so no character is split between reads.
                 outMsg = System.Text.Encoding.UTF8.GetString(reply.ToArray());
 
-                // If an exception occurs above, this line is skipped and the client is not closed.
                 _tcpClient.Close();
 
                 return true;
             }
             catch
             {
+                if (_tcpClient != null)
+                    _tcpClient.Close();
                 outMsg = String.Empty;
                 return false;
             }
