@@ -99,6 +99,7 @@ namespace Tests
             Assert.False(none._provider.TestConnection());
             Assert.Equal("", none.CompanyName());
             Assert.Null(none.GetTable(5206, ""));
+            Assert.False(none.DeleteRecord(5206, "SICK"));
             Assert.False(none.hr_post_absence(Day, "SICK"));
 
             NAVData nav = Nav("alice");

@@ -174,10 +174,9 @@ namespace NAVConnector
                 // false.
                 args.Add("recordid", recordid.ToString());
 
-                _provider.SendCommand(args, out result);
-
-                // True only means no exception was thrown; the reply content is never inspected.
-                return true;
+                // True means the server was reached and answered; the reply content is never
+                // inspected.
+                return _provider.SendCommand(args, out result);
             }
             catch
             {
