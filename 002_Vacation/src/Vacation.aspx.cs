@@ -27,7 +27,7 @@ namespace Vacation
         DataSet Employee;
         /// <summary>
         /// Static and shared across users. It maps a cause code (Text) to a colour name (Value),
-        /// which Calendar_DayRender looks up by code.
+        /// which Calendar_DayRender looks up by code. Each reload fills a new one and swaps it in.
         /// </summary>
         static ListItemCollection CauseColor = new ListItemCollection();
 
@@ -145,6 +145,7 @@ namespace Vacation
             // Day number of 31 December gives the year length, e.g. 365 for 2023 and 366 for 2024.
             LabelTotalDays.Text = new DateTime(CurrYear, 12, 31).Date.DayOfYear.ToString();
             DropDownListType.Items.Clear();
+            ListItemCollection NewCauseColor = new ListItemCollection();
             // Fills the type list, the code-to-colour map and the legend from the same rows, so
             // each code listed in the legend has a colour.
             foreach (DataRow row in NAVDataCause.Tables[0].Rows)
@@ -152,7 +153,7 @@ namespace Vacation
                 ListItem Item = new ListItem(row["Description"].ToString(), row["Code"].ToString());
                 DropDownListType.Items.Add(Item);
                 ListItem ItemColor = new ListItem(row["Code"].ToString(), row["Color"].ToString());
-                CauseColor.Add(ItemColor);
+                NewCauseColor.Add(ItemColor);
                 System.Web.UI.WebControls.TableRow TRow = new System.Web.UI.WebControls.TableRow();
                 System.Web.UI.WebControls.TableCell TCell = new System.Web.UI.WebControls.TableCell();
                 TCell.Text = row["Description"].ToString();
@@ -163,6 +164,7 @@ namespace Vacation
                 TRow.Cells.Add(TCell2);
                 TableDesignation.Rows.Add(TRow);
             }
+            CauseColor = NewCauseColor;
         }
 
         /// <summary>
