@@ -58,7 +58,7 @@ namespace NAVConnector
 
                 // The request is encoded with the system default code page, which its XML
                 // declaration names; the reply is decoded as UTF-8 below.
-                byte[] outStream = System.Text.Encoding.Default.GetBytes(inMsg);
+                byte[] outStream = Encoding.Default.GetBytes(inMsg);
 
                 serverStream.Write(outStream, 0, outStream.Length);
 
@@ -73,7 +73,7 @@ namespace NAVConnector
                 } while (read != 0);
 
                 // Decoded once the whole reply is in, so no character is split between reads.
-                outMsg = System.Text.Encoding.UTF8.GetString(reply.ToArray());
+                outMsg = Encoding.UTF8.GetString(reply.ToArray());
 
                 _tcpClient.Close();
 
@@ -116,9 +116,7 @@ namespace NAVConnector
             StreamReader sr = new StreamReader(xmlStream, Encoding.Default);
             String message = sr.ReadToEnd();
 
-            bool returnBool = Send(message, out resultXml);
-
-            return returnBool;
+            return Send(message, out resultXml);
         }
     }
 }
