@@ -304,16 +304,11 @@ namespace NAVConnector
         /// </summary>
         public static DateTime NAVConvertDT(String date)
         {
-            DateTime tryDT;
+            int year = Convert.ToInt32(date.Split('-')[0]);
+            int month = Convert.ToInt32(date.Split('-')[1]);
+            int day = Convert.ToInt32(date.Split('-')[2]);
 
-            int year = Convert.ToInt32(date.Split('-')[0].ToString());
-            int month = Convert.ToInt32(date.Split('-')[1].ToString());
-            int day = Convert.ToInt32(date.Split('-')[2].ToString());
-
-            tryDT = new DateTime(year, month, day);
-
-
-            return tryDT;
+            return new DateTime(year, month, day);
         }
 
 
