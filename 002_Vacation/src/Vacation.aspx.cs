@@ -143,7 +143,7 @@ namespace Vacation
             LabelEmployee.Text = string.Format("User Code - [{0}]", Employee.Tables[0].Rows[0]["No."].ToString());
             LabelTotalAbsence.Text =  Employee.Tables[0].Rows[0]["Total Absence (Base)"].ToString();
             // Day number of 31 December gives the year length, e.g. 365 for 2023 and 366 for 2024.
-            LabelTotalDays.Text = new DateTime(CurrYear, 12, 31).Date.DayOfYear.ToString();
+            LabelTotalDays.Text = new DateTime(CurrYear, 12, 31).DayOfYear.ToString();
             DropDownListType.Items.Clear();
             ListItemCollection NewCauseColor = new ListItemCollection();
             // Fills the type list, the code-to-colour map and the legend from the same rows, so
@@ -155,13 +155,13 @@ namespace Vacation
                 ListItem ItemColor = new ListItem(row["Code"].ToString(), row["Color"].ToString());
                 NewCauseColor.Add(ItemColor);
                 System.Web.UI.WebControls.TableRow TRow = new System.Web.UI.WebControls.TableRow();
-                System.Web.UI.WebControls.TableCell TCell = new System.Web.UI.WebControls.TableCell();
-                TCell.Text = row["Description"].ToString();
-                TRow.Cells.Add(TCell);
-                System.Web.UI.WebControls.TableCell TCell2 = new System.Web.UI.WebControls.TableCell();
-                TCell2.Text = "&nbsp;&nbsp;&nbsp;";
-                TCell2.BackColor = Color.FromName(row["Color"].ToString());
-                TRow.Cells.Add(TCell2);
+                System.Web.UI.WebControls.TableCell DescriptionCell = new System.Web.UI.WebControls.TableCell();
+                DescriptionCell.Text = row["Description"].ToString();
+                TRow.Cells.Add(DescriptionCell);
+                System.Web.UI.WebControls.TableCell ColorCell = new System.Web.UI.WebControls.TableCell();
+                ColorCell.Text = "&nbsp;&nbsp;&nbsp;";
+                ColorCell.BackColor = Color.FromName(row["Color"].ToString());
+                TRow.Cells.Add(ColorCell);
                 TableDesignation.Rows.Add(TRow);
             }
             CauseColor = NewCauseColor;
@@ -202,12 +202,12 @@ namespace Vacation
         {
             DateTime StartDateTime;
             DateTime EndDateTime;
-            Style MyStyle = new Style();
-            MyStyle.BorderColor = Color.Red;
-            MyStyle.BorderWidth = 3;
-            Style MyStyle2 = new Style();
-            MyStyle2.BorderColor = Color.Navy;
-            MyStyle2.BorderWidth = 3;
+            Style TodayStyle = new Style();
+            TodayStyle.BorderColor = Color.Red;
+            TodayStyle.BorderWidth = 3;
+            Style SelectedStyle = new Style();
+            SelectedStyle.BorderColor = Color.Navy;
+            SelectedStyle.BorderWidth = 3;
             try {
                 if (NAVDataInfo.Tables.Count > 0) {
                     foreach (DataRow row in NAVDataInfo.Tables[0].Rows) {
@@ -218,9 +218,9 @@ namespace Vacation
                         // Styles are applied in row order, so when absences overlap the later
                         // row's colour shows.
                         if (e.Day.Date >= StartDateTime && e.Day.Date <= EndDateTime) {
-                            Style MyStyle3 = new Style();
-                            MyStyle3.BackColor = Color.FromName(CauseColor.FindByText(row["Cause of Absence Code"].ToString()).Value);
-                            e.Cell.ApplyStyle(MyStyle3);
+                            Style AbsenceStyle = new Style();
+                            AbsenceStyle.BackColor = Color.FromName(CauseColor.FindByText(row["Cause of Absence Code"].ToString()).Value);
+                            e.Cell.ApplyStyle(AbsenceStyle);
                         }
                     }
                 }
@@ -228,16 +228,16 @@ namespace Vacation
             catch (Exception e1) {
                 // Any failure shows up only as the page title, and the remaining borders are still
                 // drawn.
-                Page.Title = e1.Message.ToString();
+                Page.Title = e1.Message;
             }
             // Applied after the absence colour, so the red border stays on top of it.
             if (e.Day.Date == DateTime.Today) {
-                e.Cell.ApplyStyle(MyStyle);
+                e.Cell.ApplyStyle(TodayStyle);
             }
             // A navy border marks each pending selected day.
             foreach (DateTime item in SelectDateTime) {
                 if (e.Day.Date == item.Date) {
-                    e.Cell.ApplyStyle(MyStyle2);
+                    e.Cell.ApplyStyle(SelectedStyle);
                 }
             }
         }
